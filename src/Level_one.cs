@@ -22,7 +22,8 @@ public class Level_one : MonoBehaviour
         "bar", "dos", "sal", "col", "gel", "ven", "hoy", "fin", "par", "lago",
         "nube", "pato"
     };
-    private int currentWordIndex = 0;
+    // -1 because SetNewWord advances the index before display, so Start shows entry 0.
+    private int currentWordIndex = -1;
 
     private float startTime;
     private List<float> typingTimes = new List<float>();
@@ -70,9 +71,8 @@ public class Level_one : MonoBehaviour
                 // Verificar si es una tecla de letras o espacio
                 if ((keyCode >= KeyCode.A && keyCode <= KeyCode.Z) || keyCode == KeyCode.Space)
                 {
-                    // KeyCode.Space becomes the text "space", not a single space character, so it
-                    // can never complete a listed word.
-                    typedText += keyCode.ToString().ToLower(); // Convertir a minúscula
+                    // KeyCode.Space adds a single space character.
+                    typedText += keyCode == KeyCode.Space ? " " : keyCode.ToString().ToLower(); // Convertir a minúscula
 
                     UpdateTypingDisplay();
 
@@ -98,8 +98,7 @@ public class Level_one : MonoBehaviour
                             MoveSprite(Vector3.left); // Movimiento lento a la izquierda
                         }
 
-                        // The result is computed when the last entry is typed. SetNewWord runs in
-                        // Start and first moves the index from 0 to 1, so entry 0 is never shown.
+                        // The result is computed when the last entry is typed.
                         if (currentWordIndex < words.Count - 1)
                         {
                             SetNewWord();

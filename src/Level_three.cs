@@ -22,7 +22,8 @@ public class Level_three : MonoBehaviour
         "cebo", "mano", "pala", "loma", "vida", "taza", "rama", "palo", "lago", "faro", "muro"
     };
 
-    private int currentWordIndex = 0;
+    // -1 because SetNewWord advances the index before display, so Start shows entry 0.
+    private int currentWordIndex = -1;
 
     private float startTime;
     private List<float> typingTimes = new List<float>();
@@ -68,8 +69,8 @@ public class Level_three : MonoBehaviour
                 // Verificar si es una tecla de letras o espacio
                 if ((keyCode >= KeyCode.A && keyCode <= KeyCode.Z) || keyCode == KeyCode.Space)
                 {
-                    // Space adds the text "space", so words never contain it as typed input.
-                    typedText += keyCode.ToString().ToLower(); // Convertir a minúscula
+                    // KeyCode.Space adds a single space character.
+                    typedText += keyCode == KeyCode.Space ? " " : keyCode.ToString().ToLower(); // Convertir a minúscula
 
                     UpdateTypingDisplay();
 
@@ -95,8 +96,7 @@ public class Level_three : MonoBehaviour
                             MoveSprite(Vector3.left); // Movimiento lento a la izquierda
                         }
 
-                        // Ends on the last entry; entry 0 is skipped because the first SetNewWord
-                        // already moved the index to 1.
+                        // The result is computed when the last entry is typed.
                         if (currentWordIndex < words.Count - 1)
                         {
                             SetNewWord();

@@ -18,7 +18,8 @@ public class Level_two : MonoBehaviour
     {
         "pie", "rie", "pala", "pez", "rey", "ojo", "voz", "uno", "dos", "mil", "pan", "sal", "mar", "fin", "eco", "mio", "sol", "rio", "bot", "ola", "luz", "dar", "gel", "pala", "tele", "fue", "mis", "ser", "red", "tan", "vida", "alma", "lupa", "cima", "cubo", "dama", 
     };
-    private int currentWordIndex = 0;
+    // -1 because SetNewWord advances the index before display, so Start shows entry 0.
+    private int currentWordIndex = -1;
 
     private float startTime;
     private List<float> typingTimes = new List<float>();
@@ -63,8 +64,8 @@ public class Level_two : MonoBehaviour
                 // Verificar si es una tecla de letras o espacio
                 if ((keyCode >= KeyCode.A && keyCode <= KeyCode.Z) || keyCode == KeyCode.Space)
                 {
-                    // Space becomes the text "space", never a single space.
-                    typedText += keyCode.ToString().ToLower(); // Convertir a minúscula
+                    // KeyCode.Space adds a single space character.
+                    typedText += keyCode == KeyCode.Space ? " " : keyCode.ToString().ToLower(); // Convertir a minúscula
 
                     UpdateTypingDisplay();
 
@@ -88,8 +89,7 @@ public class Level_two : MonoBehaviour
                             MoveSprite(Vector3.left); // Movimiento lento a la izquierda
                         }
 
-                        // The level ends on the last entry; entry 0 is passed over because Start's
-                        // SetNewWord begins at index 1.
+                        // The result is computed when the last entry is typed.
                         if (currentWordIndex < words.Count - 1)
                         {
                             SetNewWord();
