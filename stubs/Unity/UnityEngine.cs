@@ -23,13 +23,15 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame of deltaTime seconds in which keysDown are pressed: Start for new
-        /// behaviours, Update for all, the coroutines, then a pending scene load.
+        /// behaviours, Update for all, the coroutines started before this frame, then a pending
+        /// scene load.
         /// </summary>
         public static void Frame(float deltaTime, params KeyCode[] keysDown)
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Input.keysDown = new HashSet<KeyCode>(keysDown);
+            List<Coroutine> running = coroutines.ToList();
             List<MonoBehaviour> behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => b != null && !b.started))
             {
@@ -41,7 +43,7 @@ namespace UnityEngine
                 Call(behaviour, "Update");
             }
             coroutines.RemoveAll(c => c.owner == null);
-            foreach (Coroutine coroutine in coroutines.Where(c => c.waitingFor?.isDone ?? true).ToList())
+            foreach (Coroutine coroutine in running.Where(c => coroutines.Contains(c) && (c.waitingFor?.isDone ?? true)))
             {
                 coroutine.Step();
             }
@@ -116,7 +118,7 @@ namespace UnityEngine
         /// </summary>
         public T AddComponent<T>() where T : Component, new()
         {
-            T component = new T { gameObject = this, name = name };
+            T component = new T { gameObject = this };
             components.Add(component);
             if (component is MonoBehaviour behaviour) Engine.Call(behaviour, "Awake");
             return component;
