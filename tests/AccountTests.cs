@@ -67,7 +67,7 @@ public class AccountTests : Play
         (login.EmailInput, login.PasswordInput, login.LoginButton) = (Field(email), Field(password), New<Button>());
         Frame();
         log.GetStringBuilder().Clear();
-        Click(login.LoginButton, () => log.ToString().Contains("Error al iniciar sesión") || Frame() == "OptionsMenu");
+        Click(login.LoginButton, () => log.ToString().Contains("Error al iniciar sesión") || SceneManager.GetActiveScene().name == "OptionsMenu");
         return login;
     }
 

@@ -20,6 +20,11 @@ public class LevelTests : Play
     }
 
     /// <summary>
+    /// Types the word that the level's label shows.
+    /// </summary>
+    private static string TypeShownWord(TMP_Text palabra) => Type(palabra.text.Substring("Escribe: ".Length));
+
+    /// <summary>
     /// Types each word shown after idling idleFrames, until the level loads another scene.
     /// </summary>
     private static (string scene, int words) PlayToTheEnd(TextMeshProUGUI palabra, int idleFrames)
@@ -28,7 +33,7 @@ public class LevelTests : Play
         while (played.scene == null && played.words < 100)
         {
             for (int i = 0; i < idleFrames; i++) Frame();
-            played = (Type(palabra.text.Substring("Escribe: ".Length)), played.words + 1);
+            played = (TypeShownWord(palabra), played.words + 1);
         }
         return played;
     }
@@ -74,7 +79,7 @@ public class LevelTests : Play
         foreach ((int idleFrames, float x) in new[] { (0, 2f), (0, 3f), (110, 1f), (110, 0f) })
         {
             for (int i = 0; i < idleFrames; i++) Frame();
-            Type(level.palabra.text.Substring("Escribe: ".Length));
+            TypeShownWord(level.palabra);
             for (int i = 0; i < 30; i++) Frame();
             Assert.Equal(x, level.transform.position.x);
         }
@@ -106,7 +111,7 @@ public class LevelTests : Play
         for (int i = 0; i < 50; i++) Frame();
         Assert.Equal(player.transform.position.x + 2, rival.transform.position.x, 0.01f);
 
-        Type(player.palabra.text.Substring("Escribe: ".Length));
+        TypeShownWord(player.palabra);
         for (int i = 0; i < 50; i++) Frame();
         Assert.True(rival.transform.position.x < player.transform.position.x - 1.5f);
     }

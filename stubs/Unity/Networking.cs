@@ -47,8 +47,15 @@ namespace UnityEngine.Networking
             {
                 HttpResponseMessage response = await client.SendAsync(request);
                 if (downloadHandler != null) downloadHandler.text = await response.Content.ReadAsStringAsync();
-                result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
-                if (result == Result.ProtocolError) error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                if (response.IsSuccessStatusCode)
+                {
+                    result = Result.Success;
+                }
+                else
+                {
+                    result = Result.ProtocolError;
+                    error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                }
             }
             catch (HttpRequestException e)
             {
